@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using PathologicalGames;
 
 [System.Serializable]
 public class GameControllerScript : MonoBehaviour

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using PathologicalGames;
 
 [System.Serializable]
 public class MenuControllerScript : MonoBehaviour

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using PathologicalGames;
 
 [System.Serializable]
 public class TimeBonusScript : MonoBehaviour {

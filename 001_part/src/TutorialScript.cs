@@ -1,4 +1,5 @@
 using UnityEngine;
+using PathologicalGames;
 
 [System.Serializable]
 public class TutorialScript : MonoBehaviour {

@@ -5,7 +5,7 @@ using UnityEngine.SocialPlatforms;
 
 public class initScene : MonoBehaviour {
 
-	private string url = "http://tallera.com/php/latestgame.php";
+	public string url = "http://tallera.com/php/latestgame.php";
 	public string nextSceneName = "";
 	public string thisBundleID = "";
 	private string appID = "";
