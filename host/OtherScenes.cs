@@ -5,7 +5,7 @@ using static SceneKit;
 /// The splash scene the player loads first (splashScene), the persistent analytics object, and
 /// the tutorial scene (tutorialScene).
 /// </summary>
-static class OtherScenes
+public static class OtherScenes
 {
 	public const string BundleId = "com.example.pearlgame";
 	public static string LatestGameUrl = "";
