@@ -138,11 +138,8 @@ static class GameScene
 		pearl.isGameTarget = true;
 		pearl.explosion = explosion;
 		pearl.pearlShine = shine;
-		pearl.target = Animated("target", root.transform);
+		PearlParts(pearl, Animated("target", root.transform));
 		pearl.target.tag = "pearl" + type;
-		pearl.face = Animated("face", pearl.target.transform);
-		pearl.particles = Obj("particles", pearl.target.transform, null, false);
-		pearl.diamondFace = Obj("diamondFace", pearl.target.transform, null, false);
 		return root;
 	}
 }

@@ -50,10 +50,7 @@ public static class OtherScenes
 			pearls[i] = Animated("pearl" + (i + 1), tutorial.transform, true, (i - 3) * 112, i < 3 ? 100 : -100);
 			TargetScript pearl = pearls[i].AddComponent<TargetScript>();
 			pearl.color = i < 3 ? 3 : 4;
-			pearl.target = pearls[i];
-			pearl.face = Animated("face", pearls[i].transform);
-			pearl.particles = Obj("particles", pearls[i].transform, null, false);
-			pearl.diamondFace = Obj("diamondFace", pearls[i].transform, null, false);
+			PearlParts(pearl, pearls[i]);
 			pearls[i].AddComponent<TutorialTargetScript>().explosionGO = tutorial.explosion1;
 		}
 		tutorial.pearl1 = pearls[0];

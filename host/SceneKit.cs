@@ -73,6 +73,18 @@ static class SceneKit
 		return Obj("prefabs", null, null, false).transform;
 	}
 
+	/// <summary>
+	/// The parts of a pearl below its animated target: the face, and the particles and diamond
+	/// face that diamond mode switches on.
+	/// </summary>
+	public static void PearlParts(TargetScript pearl, GameObject target)
+	{
+		pearl.target = target;
+		pearl.face = Animated("face", target.transform);
+		pearl.particles = Obj("particles", target.transform, null, false);
+		pearl.diamondFace = Obj("diamondFace", target.transform, null, false);
+	}
+
 	public static GameObject Effect(string name, Transform prefabs)
 	{
 		GameObject go = Obj(name, prefabs);

@@ -217,15 +217,63 @@ public class MenuTests : HostTest
 	}
 
 	[Fact]
-	public void The_tutorial_diamond_lights_the_first_pearls()
+	public void The_tutorial_demonstrations_hide_light_and_restore_the_pearls()
 	{
 		Open("tutorialScene");
-		session.Execute("press DestroyDiamond");
 		TutorialScript tutorial = Find<TutorialScript>();
-		Assert.All(new[] { tutorial.pearl1, tutorial.pearl2, tutorial.pearl3 }, p => Assert.True(p.GetComponent<TargetScript>().shining));
+		session.Execute("press DestroyPearl1");
+		Assert.False(tutorial.pearl1.activeSelf);
+		Assert.Contains("explosion1001", FindAll<DespawnParticleScript>().Select(e => e.name));
+		session.Execute("press DestroyDiamond");
+		Assert.All(new[] { tutorial.pearl2, tutorial.pearl3 }, p => Assert.True(p.GetComponent<TargetScript>().shining));
 		Assert.False(tutorial.pearl4.GetComponent<TargetScript>().shining);
 		Assert.True(tutorial.diamondBG.activeSelf);
 		Assert.False(tutorial.diamond.activeSelf);
+		session.Execute("press SetBackActive3");
+		Assert.True(tutorial.pearl1.activeSelf && tutorial.diamond.activeSelf);
+		Assert.False(tutorial.diamondBG.activeSelf);
+		session.Execute("press Destroy");
+		Assert.Empty(FindAll<TutorialTargetScript>());
+	}
+
+	[Fact]
+	public void Analytics_lives_across_scenes_and_sends_screen_and_event_hits()
+	{
+		New().Start();
+		session.Frames(5);
+		GameObject analytics = GameObject.FindGameObjectWithTag("Analytics");
+		CryptoPlayerPrefs.SetInt("sawTutorial", 1);
+		session.Execute("press StartGame");
+		session.Execute("press StartGame");
+		session.Wait(1.1f);
+		Assert.Same(analytics, GameObject.FindGameObjectWithTag("Analytics"));
+		Assert.Equal(1, Count("[analytics] tracking started"));
+		Assert.Contains("[analytics] screen hit MenuScene", Output);
+		Assert.Contains("[analytics] screen hit GameScene", Output);
+		analytics.SendMessage("EventHit", 1200);
+		Assert.Contains("[analytics] event hit GameOver/Score/New 1200", Output);
+	}
+
+	[Fact]
+	public void Settings_boost_pop_ups_and_the_way_back_to_the_main_menu()
+	{
+		MenuControllerScript mc = Menu(() => CryptoPlayerPrefs.SetInt("sawTutorial", 1));
+		session.Execute("press ShowSettings");
+		Assert.Contains("[animation] settingsScreen plays menuBGfadeIn_left", Output);
+		session.Execute("press ResetTutorial");
+		Assert.Equal(0, Pref("sawTutorial"));
+		session.Execute("press OpenFacebookPage");
+		Assert.Contains("[url] open https://www.facebook.com/", Output);
+		session.Execute("press BackFromSettings");
+		Assert.Contains("[animation] settingsScreen plays menuBGfadeOut", Output);
+		session.Execute("press StartGame");
+		session.Execute("press EnableTimePopUp");
+		Assert.True(mc.timePopUp.activeSelf);
+		session.Execute("press DisableTimePopUp");
+		Assert.False(mc.timePopUp.activeSelf);
+		session.Execute("press BackToMainMenu");
+		Assert.Contains("[animation] menuBG plays menuBGfadeIn_left", Output);
+		Assert.False(mc.firstPlayBtnPressed);
 	}
 
 	[Theory]
@@ -243,7 +291,7 @@ public class MenuTests : HostTest
 	}
 
 	[Fact]
-	public void Lives_stop_at_five_and_none_is_taken_below_zero()
+	public void Lives_stop_at_five_unless_given_for_a_video_and_none_is_taken_below_zero()
 	{
 		MenuControllerScript mc = Menu(() => CryptoPlayerPrefs.SetInt("lives", 4));
 		mc.restoredLivesSinceLastPlay = 2;
@@ -254,6 +302,10 @@ public class MenuTests : HostTest
 		mc.MinusOneLife();
 		Assert.Equal(0, mc.lives);
 		Assert.Equal(5, Pref("lives"));
+		mc.lives = 5;
+		mc.IncentivizedLives(2);
+		Assert.Equal(7, Pref("lives"));
+		Assert.Equal("+extra\n2", mc.livesText.text);
 	}
 
 	[Fact]

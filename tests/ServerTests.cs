@@ -106,13 +106,29 @@ public class ServerTests : HostTest
 		Menu(null, "name=p1&fbuserid=a&fbusername=Ann&score=300&action=addPlayerScore",
 			"name=p2&fbuserid=b&fbusername=Bob&score=200&action=addPlayerScore",
 			"name=p3&fbuserid=c&fbusername=Cy&score=100&action=addPlayerScore");
+		session.Execute("press SetFacebookID a");
+		Assert.Equal("a", CryptoPlayerPrefs.GetString("fbuserid", ""));
 		session.Execute("press LoadLeaderBoard a,b");
 		session.Frames(1);
+		Assert.True(Mc.wifi_ok.activeSelf);
 		Assert.Equal("2,a,Ann,300,b,Bob,200,", CryptoPlayerPrefs.GetString("leaderBoardString", ""));
 		MenuFriendScoreScript second = Mc.friendScoreEntries[1].GetComponent<MenuFriendScoreScript>();
 		Assert.Equal("Bob", second.nameText.text);
 		Assert.Equal("200", second.scoreText.text);
 		Assert.False(Mc.friendScoreEntries[2].activeSelf);
+	}
+
+	[Fact]
+	public void Time_polling_stops_in_the_background_and_restarts_on_return()
+	{
+		Menu(null);
+		session.Execute("apppause on");
+		Mc.currentTime = "";
+		session.Wait(61);
+		Assert.Equal("", Mc.currentTime);
+		session.Execute("apppause off");
+		Assert.NotEqual("", Mc.currentTime);
+		Assert.Equal(2, Count("[ads] interstitial requested"));
 	}
 
 	[Fact]
