@@ -19,7 +19,7 @@ static class GameScene
 		var controller = Obj("GameController", null, "gameController").AddComponent<GameControllerScript>();
 		GameObject[] pearls = new GameObject[9];
 		for (int i = 0; i < 9; i++)
-			pearls[i] = Pearl(prefabs, i, explosion, shine);
+			pearls[i] = Pearl(prefabs, i, explosion, shine, controller.targetSize);
 		controller.pearlBlack = pearls[0];
 		controller.pearlGold = pearls[1];
 		controller.pearlSilver = pearls[2];
@@ -130,9 +130,9 @@ static class GameScene
 	/// A pearl of one type: the root is the tappable target; its child "target" carries the
 	/// color's tag, which diamond mode uses to find the pearls of one color.
 	/// </summary>
-	static GameObject Pearl(Transform prefabs, int type, GameObject explosion, GameObject shine)
+	static GameObject Pearl(Transform prefabs, int type, GameObject explosion, GameObject shine, int size)
 	{
-		GameObject root = Prefab(PearlNames[type], prefabs, "target", 102);
+		GameObject root = Prefab(PearlNames[type], prefabs, "target", size);
 		TargetScript pearl = root.AddComponent<TargetScript>();
 		pearl.color = type;
 		pearl.isGameTarget = true;

@@ -112,7 +112,7 @@ public class GameSceneTests : HostTest
 
 		Tap(shining[0]);
 		Assert.Equal(others, Pearls().Count(p => p.color != color));
-		Assert.Empty(Pearls().Where(p => p.color == color && !p.shining));
+		Assert.DoesNotContain(Pearls(), p => p.color == color && !p.shining);
 		Assert.Equal(1, board.diamondClickCounter);
 
 		session.Wait(6);

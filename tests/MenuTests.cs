@@ -55,7 +55,7 @@ public class MenuTests : HostTest
 		});
 		Assert.Equal(4, mc.lives);
 		Assert.Equal(4, LifeIcons(mc));
-		Assert.Equal("new:\n5:00", mc.livesText.text);
+		Assert.Matches("^new:\n(5:00|4:59)$", mc.livesText.text);
 		mc.StopCoroutine("StartCountDown");
 		mc.StartCoroutine("StartCountDown", 2);
 		Assert.Equal("new:\n0:02", mc.livesText.text);

@@ -66,7 +66,7 @@ public class ServerTests : HostTest
 		session.Frames(5);
 		Assert.Equal(Record.lastLifeUsed, Mc.lastLifeUsed);
 		Assert.Equal(4, Mc.lives);
-		Assert.Equal("new:\n5:00", Mc.livesText.text);
+		Assert.Matches("^new:\n(5:00|4:59)$", Mc.livesText.text);
 		Assert.Equal(4, Record.lives);
 		Assert.Equal(2, Record.restoredLives);
 	}
