@@ -69,7 +69,10 @@ static class GameScene
 		soundScript.diamondUsedSound = Clip("diamondUsed");
 		soundScript.diamondActiveSound = Clip("diamondActive");
 		soundScript.tickTockSound = Clip("tickTock");
-		sound.AddComponent<ChainSoundScript>().chainSound = Clip("chain");
+		GameObject chain = Obj("chainSound", sound.transform);
+		chain.AddComponent<AudioSource>();
+		soundScript.chainSound = chain.AddComponent<ChainSoundScript>();
+		soundScript.chainSound.chainSound = Clip("chain");
 		AudioSource outro = Obj("outroSound", sound.transform).AddComponent<AudioSource>();
 		outro.clip = Clip("outro");
 		outro.enabled = false;

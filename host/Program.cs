@@ -34,8 +34,16 @@ static class Program
 			if (session.Server != null) Console.WriteLine("[server] game server stand-in at " + MenuScene.MainUrl);
 			session.Start(scene);
 			string line;
-			while ((line = Console.ReadLine()) != null && session.Execute(line))
+			while ((line = Console.ReadLine()) != null)
 			{
+				try
+				{
+					if (!session.Execute(line)) break;
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("could not run '" + line + "': " + e.Message);
+				}
 			}
 		}
 		return 0;

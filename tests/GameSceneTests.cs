@@ -97,6 +97,7 @@ public class GameSceneTests : HostTest
 		Play();
 		for (int i = 0; i < 11; i++)
 			Triple();
+		Assert.Contains("[sound] chain at pitch 1.50", Output);
 		ColorDiamondScript diamond = Find<ColorDiamondScript>();
 		Assert.NotNull(diamond);
 		Tap(diamond);

@@ -18,12 +18,12 @@ public class SoundControllerScript : MonoBehaviour {
 	
 	public AudioSource outroSound;
 	
-	/// <summary>
-	/// The chain sound and its rising pitch are played by the ChainSoundScript beside this one.
-	/// </summary>
+	// Plays on its own audio source, so its rising pitch leaves the other sounds alone.
+	public ChainSoundScript chainSound;
+	
 	public void ChainSound(int number)
 	{
-		(GetComponent(typeof(ChainSoundScript)) as ChainSoundScript).ChainSound(number);
+		chainSound.ChainSound(number);
 	}
 	
 	public void DiamondActionOver()
