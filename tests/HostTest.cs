@@ -33,9 +33,9 @@ public abstract class HostTest : IDisposable
 		return session;
 	}
 
-	protected void Open(string scene, bool offline = true)
+	protected void Open(string scene)
 	{
-		New(offline).Start(scene);
+		New().Start(scene);
 	}
 
 	protected static T Find<T>() where T : Component

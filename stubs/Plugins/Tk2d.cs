@@ -39,8 +39,8 @@ public class tk2dUIScrollableArea : MonoBehaviour
 
 	public void CalculateContentLength()
 	{
-		float[] ys = EngineHost.ActiveObjects().Where(go => go.transform.parent == contentContainer.transform)
-			.Select(go => go.transform.localPosition.y).ToArray();
+		float[] ys = contentContainer.transform.children.Where(t => t.gameObject.activeInHierarchy)
+			.Select(t => t.localPosition.y).ToArray();
 		ContentLength = ys.Length == 0 ? 0 : ys.Max() - ys.Min();
 	}
 }

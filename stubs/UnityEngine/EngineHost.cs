@@ -55,7 +55,7 @@ namespace UnityEngine
 			try { build(); }
 			finally { loading = false; }
 			foreach (GameObject go in objects.ToArray())
-				if (go.activeInHierarchy) AwakeTree(go);
+				if (go.transform.parent == null) AwakeTree(go);
 		}
 
 		internal static void AwakeTree(GameObject go)
