@@ -4,9 +4,9 @@ using UnityEngine;
 /// <summary>
 /// The start: dotnet run --project host [-- options], then one command a line on standard input.
 /// Options: --scene NAME (load that scene first), --platform NAME (a RuntimePlatform; Android by
-/// default), --data DIR (where the player's prefs are kept; ./playerdata by default), --offline
-/// (no server stand-in: the game's server calls fail), --newest-game NAME-ID (what the server
-/// stand-in's latest-game page answers).
+/// default), --data DIR (where the player's prefs and the server stand-in's records are kept;
+/// ./playerdata by default), --offline (no server stand-in: the game's server calls fail),
+/// --newest-game NAME-ID (what the server stand-in's latest-game page answers).
 /// </summary>
 static class Program
 {
@@ -45,6 +45,8 @@ static class Program
 					Console.WriteLine("could not run '" + line + "': " + e.Message);
 				}
 			}
+			// The app ends with the input or on quit: its prefs are written, as the engine does.
+			PlayerPrefs.Save();
 		}
 		return 0;
 	}

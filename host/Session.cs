@@ -24,7 +24,7 @@ public class Session : IDisposable
 			baseUrl = "http://127.0.0.1:" + GameServerStandIn.FreePort() + "/";
 		else
 		{
-			Server = new GameServerStandIn(newestGame);
+			Server = new GameServerStandIn(newestGame, Path.Combine(Application.persistentDataPath, "server.txt"));
 			baseUrl = Server.Start();
 		}
 		MenuScene.MainUrl = baseUrl + "main.php?";
@@ -115,22 +115,36 @@ public class Session : IDisposable
 	}
 
 	/// <summary>
-	/// Lists each active tappable object with the screen point to tap, and each active text.
+	/// Lists each active tappable object with the screen point to tap (a lit pearl marked
+	/// shining), each active text, and on one line the names of the other active objects, leaving
+	/// out the camera and the parts of tappable objects.
 	/// </summary>
 	public static void Show()
 	{
 		Camera camera = Camera.main;
+		var others = new System.Collections.Generic.List<string>();
 		foreach (GameObject go in EngineHost.ActiveObjects())
 		{
+			var mesh = go.GetComponent<tk2dTextMesh>();
 			if (go.GetComponent<SphereCollider>() != null && camera != null)
 			{
 				Vector3 p = camera.WorldToScreenPoint(go.transform.position);
-				Console.WriteLine("tap " + Math.Round(p.x) + " " + Math.Round(p.y) + "  " + go.name + " (" + go.tag + ")");
+				var pearl = go.GetComponent<TargetScript>();
+				Console.WriteLine("tap " + Math.Round(p.x) + " " + Math.Round(p.y) + "  " + go.name + " (" + go.tag + ")" + (pearl != null && pearl.shining ? " shining" : ""));
 			}
-			var mesh = go.GetComponent<tk2dTextMesh>();
+			else if (mesh == null && go.GetComponent<Camera>() == null && !UnderTappable(go.transform))
+				others.Add(go.name);
 			if (mesh != null)
 				Console.WriteLine("text " + go.name + ": " + mesh.text.Replace("\n", "\\n"));
 		}
+		Console.WriteLine("on: " + string.Join(" ", others));
+	}
+
+	static bool UnderTappable(Transform t)
+	{
+		for (Transform p = t.parent; p != null; p = p.parent)
+			if (p.GetComponent<SphereCollider>() != null) return true;
+		return false;
 	}
 
 	public void Dispose()

@@ -183,6 +183,21 @@ public class GameSceneTests : HostTest
 		Assert.Equal(shots, Count("[sound] gun"));
 	}
 
+	[Theory]
+	[InlineData(10, true)]
+	[InlineData(100000, false)]
+	public void Game_over_stores_a_beaten_high_score_and_sends_it_as_an_event(int stored, bool beaten)
+	{
+		Play();
+		CryptoPlayerPrefs.SetInt("highscore", stored);
+		Triple();
+		session.Wait(60);
+		int score = Find<ScoreHudScript>().score;
+		Assert.True(score > 10);
+		Assert.Equal(beaten ? score : stored, CryptoPlayerPrefs.GetInt("highscore", -1));
+		Assert.Equal(beaten ? 1 : 0, Count("[analytics] event hit GameOver/Score/New " + score));
+	}
+
 	[Fact]
 	public void The_back_key_pauses_and_resumes_with_the_banner()
 	{

@@ -319,4 +319,27 @@ public class MenuTests : HostTest
 		session.Execute("press PlatformPurchasePearls1");
 		Assert.Equal(2, Count("[store] PurchasePearlsiOS1: not paid, nothing credited"));
 	}
+
+	[Fact]
+	public void A_quit_writes_the_prefs_so_a_reset_tutorial_shows_on_the_next_start()
+	{
+		Menu(() => CryptoPlayerPrefs.SetInt("sawTutorial", 1));
+		session.Execute("press ResetTutorial");
+		session.Execute("press Exit");
+		session.Wait(1.1f);
+		Menu();
+		session.Execute("press StartGame");
+		session.Execute("press StartGame");
+		session.Wait(1.1f);
+		Assert.Contains("[level] load tutorialScene", Output);
+	}
+
+	[Fact]
+	public void A_press_without_its_argument_calls_nothing_and_the_prefs_go_on_saving()
+	{
+		Menu();
+		session.Execute("press SetFacebookID");
+		session.Execute("press MinusOneLife");
+		Assert.Contains("lives\t4", File.ReadAllLines(Path.Combine(data, "prefs.txt")));
+	}
 }

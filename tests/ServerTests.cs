@@ -72,6 +72,20 @@ public class ServerTests : HostTest
 	}
 
 	[Fact]
+	public void The_servers_records_outlive_a_restart_on_the_same_data_folder()
+	{
+		Menu(null);
+		session.Execute("press MinusOneLife");
+		session.Frames(5);
+		string lastLifeUsed = Record.lastLifeUsed;
+		Assert.NotEqual("", lastLifeUsed);
+		session.Dispose();
+		Menu(null);
+		Assert.Equal(4, Mc.lives);
+		Assert.Equal(lastLifeUsed, Mc.lastLifeUsed);
+	}
+
+	[Fact]
 	public void Buying_a_boost_leaves_the_servers_pearls_equal_to_the_local_ones()
 	{
 		Menu(() => CryptoPlayerPrefs.SetInt("pearls", 600));

@@ -701,6 +701,11 @@ public class GameControllerScript : MonoBehaviour
 		GameObject.FindGameObjectWithTag("introScreen").SendMessage("SlideInOut");
 		gameOver = true;
 		activeArray.EmptyArray();
+		if(scoreHud.score > CryptoPlayerPrefs.GetInt("highscore", 0))
+		{
+			CryptoPlayerPrefs.SetInt("highscore", scoreHud.score);
+			GameObject.FindGameObjectWithTag("Analytics").SendMessage("EventHit", scoreHud.score);
+		}
 		soundController.outroSound.enabled = true;
 		yield return new WaitForSeconds(0.5f);
 

@@ -1,10 +1,12 @@
 // Stand-in for the game's web server (the score, lives and leaderboard page that HSController
 // calls at mainUrl, and the latest-game page that initScene asks). A small HTTP server on a
 // loopback port that keeps one record per player, by name, and answers each action in the comma
-// format HSController parses. Every answer comes from the stored records.
+// format HSController parses. Every answer comes from the stored records, which are kept in a
+// plain text file, one player a line, so they outlive a restart.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -20,15 +22,27 @@ public class GameServerStandIn
 	}
 
 	readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
-	readonly string newestGame;
+	readonly string newestGame, file;
 	readonly HttpListener listener = new HttpListener();
+	string written = "";
 
 	/// <summary>
 	/// newestGame is the latest-game page's answer, as "name-id"; null: the page is not found.
+	/// The records are read from the file, and written to it when an action changes them.
 	/// </summary>
-	public GameServerStandIn(string newestGame)
+	public GameServerStandIn(string newestGame, string file)
 	{
 		this.newestGame = newestGame;
+		this.file = file;
+		if (!File.Exists(file)) return;
+		foreach (string line in File.ReadAllLines(file))
+		{
+			string[] f = line.Split('\t').Select(Uri.UnescapeDataString).ToArray();
+			int[] n = f.Skip(4).Select(int.Parse).ToArray();
+			players[f[0]] = new Player { fbUserId = f[1], fbUserName = f[2], lastLifeUsed = f[3], highscore = n[0], statusLevel = n[1], lives = n[2],
+				restoredLives = n[3], pearls = n[4], timeBonusCount = n[5], boltBonusCount = n[6], actualXP = n[7], noads = n[8] };
+		}
+		written = Records();
 	}
 
 	/// <summary>
@@ -79,12 +93,31 @@ public class GameServerStandIn
 			int status = 200;
 			string body;
 			lock (players)
+			{
 				body = Answer(context.Request.Url.AbsolutePath, context.Request.QueryString, ref status);
+				Write();
+			}
 			byte[] bytes = Encoding.UTF8.GetBytes(body);
 			context.Response.StatusCode = status;
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			context.Response.Close();
 		}
+	}
+
+	string Records()
+	{
+		return string.Join("\n", players.Select(e => string.Join("\t", new object[] { e.Key, e.Value.fbUserId, e.Value.fbUserName, e.Value.lastLifeUsed,
+			e.Value.highscore, e.Value.statusLevel, e.Value.lives, e.Value.restoredLives, e.Value.pearls, e.Value.timeBonusCount, e.Value.boltBonusCount,
+			e.Value.actualXP, e.Value.noads }.Select(v => Uri.EscapeDataString(v.ToString())))));
+	}
+
+	void Write()
+	{
+		string records = Records();
+		if (records == written) return;
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllText(file, records + "\n");
+		written = records;
 	}
 
 	static int Int(NameValueCollection q, string key)

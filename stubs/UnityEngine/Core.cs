@@ -211,6 +211,7 @@ namespace UnityEngine
 		{
 			quitRequested = true;
 			EngineHost.Print("[quit] the application quits");
+			PlayerPrefs.Save();
 		}
 
 		/// <summary>

@@ -132,7 +132,12 @@ namespace UnityEngine
 					MethodInfo m = b == null ? null : FindMessageMethod(b.GetType(), name);
 					if (m == null) continue;
 					received = true;
-					Invoke(b, m, m.GetParameters().Length == 1 ? new[] { value } : new object[0]);
+					if (m.GetParameters().Length == 0)
+						Invoke(b, m, new object[0]);
+					else if (hasValue)
+						Invoke(b, m, new[] { value });
+					else
+						Print("[error] failed to call function " + name + " of class " + b.GetType().Name + ": calling function " + name + " with no parameters but the function requires 1.");
 				}
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
