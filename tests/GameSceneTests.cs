@@ -207,6 +207,8 @@ public class GameSceneTests : HostTest
 		Assert.Contains("[ads] banner shown", Output);
 		Assert.NotNull(GameObject.Find("PauseScreen"));
 		Assert.Null(GameObject.Find("TimeBar"));
+		Tap(Pearls()[0]);
+		Assert.Equal(3, Pearls().Length);
 		float paused = Find<GameControllerScript>().timeBarGO.GetComponent<TimeBarScript>().timePassed;
 		session.Wait(2);
 		session.Execute("back");

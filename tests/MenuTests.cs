@@ -87,6 +87,24 @@ public class MenuTests : HostTest
 	}
 
 	[Fact]
+	public void Play_with_no_lives_opens_the_lives_shop_and_plays_once_a_life_is_given()
+	{
+		MenuControllerScript mc = Menu(() =>
+		{
+			CryptoPlayerPrefs.SetInt("lives", 0);
+			CryptoPlayerPrefs.SetInt("sawTutorial", 1);
+		});
+		session.Execute("press StartGame");
+		session.Execute("press StartGame");
+		Assert.Contains("[animation] livesShop plays menuBGfadeIn_left", Output);
+		session.Execute("press BackFromLivesShop");
+		mc.IncentivizedLives(1);
+		session.Execute("press StartGame");
+		session.Wait(1.1f);
+		Assert.Contains("[level] load gameScene", Output);
+	}
+
+	[Fact]
 	public void An_open_shop_keeps_the_other_shops_closed_until_it_is_left()
 	{
 		Menu();

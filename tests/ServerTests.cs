@@ -86,6 +86,27 @@ public class ServerTests : HostTest
 	}
 
 	[Fact]
+	public void A_reply_that_is_not_the_servers_numbers_takes_the_failed_path_and_the_polling_goes_on()
+	{
+		New(false, RuntimePlatform.Android, "Error: try again");
+		CryptoPlayerPrefs.SetString("fbuserid", "f1");
+		CryptoPlayerPrefs.SetInt("lives", 3);
+		session.Start("menuScene");
+		HSController hs = Find<HSController>();
+		hs.mainUrl = hs.mainUrl.Replace("main.php", "latestgame.php");
+		session.Frames(5);
+		session.Execute("press RemoveOneHeart " + Me);
+		session.Execute("press LoadLeaderBoard f1");
+		Assert.False(hs.otherSyncRunning);
+		Assert.True(hs.coroutineRunning);
+		Assert.True(Mc.wifi_fail.activeSelf);
+		Assert.Equal(3, Mc.lives);
+		Assert.Equal("", CryptoPlayerPrefs.GetString("lastLifeUsed", ""));
+		Assert.Equal("", CryptoPlayerPrefs.GetString("leaderBoardString", ""));
+		Assert.DoesNotContain("[exception]", Output);
+	}
+
+	[Fact]
 	public void Buying_a_boost_leaves_the_servers_pearls_equal_to_the_local_ones()
 	{
 		Menu(() => CryptoPlayerPrefs.SetInt("pearls", 600));

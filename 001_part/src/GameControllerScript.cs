@@ -166,7 +166,7 @@ public class GameControllerScript : MonoBehaviour
 		{
 			if(Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
 			{
-				if(Input.touchCount > 0 && gameOver == false)
+				if(Input.touchCount > 0 && gameOver == false && !paused)
 				{
 					for(int i = 0; i < Input.touchCount; i++)
 					{
@@ -188,7 +188,7 @@ public class GameControllerScript : MonoBehaviour
 			{
 				if(Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXEditor)
 				{
-					if(Input.GetMouseButtonDown(0) && gameOver == false)
+					if(Input.GetMouseButtonDown(0) && gameOver == false && !paused)
 					{
 						ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 						Shoot();

@@ -62,7 +62,7 @@ public class HSController : MonoBehaviour
 
 		yield return hs_post;
 
-		if (!string.IsNullOrEmpty(hs_post.error))
+		if (!string.IsNullOrEmpty(hs_post.error) || !ReplyHasNumbers(hs_post.text, 0, 1, 2, 3, 4, 5, 6, 7, 8))
 		{
 			GetComponent<MenuControllerScript>().LoadingWifi(2);
 		}
@@ -123,7 +123,7 @@ public class HSController : MonoBehaviour
 	
 			yield return hs_get;
 	
-			if (!string.IsNullOrEmpty(hs_get.error))
+			if (!string.IsNullOrEmpty(hs_get.error) || !ReplyHasNumbers(hs_get.text, 2, 3))
 			{
 				GetComponent<MenuControllerScript>().LoadingWifi(2);
 				transform.GetComponent<MenuControllerScript>().currentTime = System.DateTime.UtcNow.ToString();
@@ -163,7 +163,7 @@ public class HSController : MonoBehaviour
 
 		yield return hs_get;
 
-		if (!string.IsNullOrEmpty(hs_get.error))
+		if (!string.IsNullOrEmpty(hs_get.error) || !ReplyHasNumbers(hs_get.text, 2))
 		{
 			GetComponent<MenuControllerScript>().LoadingWifi(2);
 			if(lives == "4") 
@@ -287,7 +287,7 @@ public class HSController : MonoBehaviour
 
 		yield return hs_get;
 
-		if (!string.IsNullOrEmpty(hs_get.error))
+		if (!string.IsNullOrEmpty(hs_get.error) || !ReplyHasNumbers(hs_get.text, 0))
 		{
 			GetComponent<MenuControllerScript>().LoadingWifi(2);
 		}
@@ -328,6 +328,19 @@ public class HSController : MonoBehaviour
 		
 		otherSyncRunning = false;
 		StartGetTime();
+	}
+	
+	// A reply is read only when each field given is a whole number. Any other answer, such as an
+	// error text, takes the failed path, as a request that got no answer does.
+	bool ReplyHasNumbers(string reply, params int[] fields)
+	{
+		string[] words = reply.Split(","[0]);
+		int number;
+		foreach(int field in fields)
+		{
+			if(field >= words.Length || !int.TryParse(words[field], out number)) return false;
+		}
+		return true;
 	}
 	
 }

@@ -483,8 +483,8 @@ public class MenuControllerScript : MonoBehaviour
 
     /// <summary>
     /// The play button works in two stages. The first press swaps the menu for the boost screen.
-    /// The second press uses the boosts and loads the game. playBtnPressed blocks a second launch
-    /// while the load is pending.
+    /// The second press uses the boosts and loads the game, or opens the lives shop when no life
+    /// is left. playBtnPressed blocks a second launch while the load is pending.
     /// </summary>
     public IEnumerator StartGame()
     {
@@ -500,6 +500,8 @@ public class MenuControllerScript : MonoBehaviour
             playBtnPressed = false;
             firstPlayBtnPressed = true;
         }
+        else if (lives <= 0)
+            ShowLivesShop();
         else if (!playBtnPressed)
         {
             playBtnPressed = true;
@@ -851,6 +853,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += splitArray[1];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[0].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[0].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -868,6 +871,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[4];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[1].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[1].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -885,6 +889,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[7];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[2].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[2].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -902,6 +907,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[10];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[3].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[3].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -919,6 +925,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[13];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[4].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[4].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -936,6 +943,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[16];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[5].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[5].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -953,6 +961,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[19];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[6].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[6].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -970,6 +979,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[22];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[7].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[7].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -987,6 +997,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[25];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[8].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[8].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)
@@ -1004,6 +1015,7 @@ public class MenuControllerScript : MonoBehaviour
                     excludeIds += "," + splitArray[28];
                     Texture2D friendPicture = new Texture2D(80, 80);
                     friendPicture.LoadImage(filebytes);
+                    Destroy(friendScoreEntries[9].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture);
                     friendScoreEntries[9].GetComponent<MenuFriendScoreScript>().pictureCube.renderer.material.mainTexture = friendPicture;
                 }
                 catch (Exception e)

@@ -263,7 +263,7 @@ namespace UnityEngine
 					DestroyTree(go);
 					go.transform.SetParentLocal(null);
 				}
-				else
+				else if (o is Component)
 					((Component)o).go.components.Remove((Component)o);
 			}
 			destroyQueue.Clear();
