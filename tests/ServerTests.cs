@@ -107,6 +107,20 @@ public class ServerTests : HostTest
 	}
 
 	[Fact]
+	public void A_leaderboard_reply_short_of_its_entries_is_not_kept_and_the_board_refresh_goes_on()
+	{
+		New(false, RuntimePlatform.Android, "2,f1,Ann,5");
+		session.Start("menuScene");
+		HSController hs = Find<HSController>();
+		hs.mainUrl = hs.mainUrl.Replace("main.php", "latestgame.php");
+		session.Frames(5);
+		session.Execute("press LoadLeaderBoard f1");
+		session.Execute("wait 6");
+		Assert.Equal("", CryptoPlayerPrefs.GetString("leaderBoardString", ""));
+		Assert.DoesNotContain("[exception]", Output);
+	}
+
+	[Fact]
 	public void Buying_a_boost_leaves_the_servers_pearls_equal_to_the_local_ones()
 	{
 		Menu(() => CryptoPlayerPrefs.SetInt("pearls", 600));
