@@ -289,8 +289,9 @@ public class HSController : MonoBehaviour
 
 		// Field 0 counts the entries, three fields each, and up to 10 are shown, so a reply short
 		// of them is not kept.
+		string[] words = hs_get.text.Split(","[0]);
 		if (!string.IsNullOrEmpty(hs_get.error) || !ReplyHasNumbers(hs_get.text, 0)
-			|| hs_get.text.Split(","[0]).Length <= 3 * System.Math.Min(int.Parse(hs_get.text.Split(","[0])[0]), 10))
+			|| words.Length <= 3 * System.Math.Min(int.Parse(words[0]), 10))
 		{
 			GetComponent<MenuControllerScript>().LoadingWifi(2);
 		}
